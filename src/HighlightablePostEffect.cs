@@ -1,0 +1,4 @@
+using UnityEngine;
+
+public delegate void HighlightingEventHandler(bool state, bool zWrite);
+public enum ShadowCompatibilityMode {None,NoBlendOp}

@@ -1,0 +1,11 @@
+#region using directives
+
+using UnityEngine;
+
+#endregion
+
+
+public interface IGenericProperty
+{
+	string propertyName { get; }
+}

@@ -1,0 +1,7 @@
+namespace IceEngine.Interfaces
+{
+	public interface ICommand
+	{
+		void Execute(INotification notification);
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using IceEngine.Patterns;
+using IceEngine.Interfaces;
+
+public class RateDlg : ConfirmDlg 
+{
+	public RateDlg()
+	{}
+	
+	protected override void OnConfirm ()
+	{
+		if(RiseSdkConf.voteOn)
+		{
+			Application.OpenURL(RiseSdkConf.voteUrl);
+		}
+	}
+}
