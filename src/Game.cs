@@ -137,7 +137,7 @@ public class Game : MonoBehaviour {
             Global.m_gamePause = true;
 			RiseSdk.Instance.ShowAd("pause");
 
-            Facade.Instance.SendNotification(CommandList.ON_PAUSE);
+            Facade.Instance.SendNotification(Notifications.PAUSE_GAME);
             return;
         }
 
@@ -619,7 +619,7 @@ public class Game : MonoBehaviour {
                     scene.list_items.Remove(_traffic);
                 }
 
-                Facade.Instance.SendNotification(CommandList.PLAY_SFX, Global.AU_GAME.coins);
+                Facade.Instance.SendNotification(Notifications.PLAY_SOUND, Global.AU_GAME.coins);
                 break;
             } else {
                 if (_traffic.transform.position.z <= cameraTrans.position.z - 30f) {
@@ -667,7 +667,7 @@ public class Game : MonoBehaviour {
     void CheckMyCarOvertake() {
         Transform passCar = Car.IsOvertake(mycar.transform);
         if (passCar != null) {
-            Facade.Instance.SendNotification(CommandList.PLAY_SFX, Global.AU_GAME.passcar);
+            Facade.Instance.SendNotification(Notifications.PLAY_SOUND, Global.AU_GAME.passcar);
             ui.ShowAddScoreTxt(passCar.position.x);
             Global.m_score += 10;
             ui.score = (int)Global.m_score;
@@ -827,9 +827,9 @@ public class Game : MonoBehaviour {
             if (_curSpeedState == value) return;
             _curSpeedState = value;
             if (value == SPEED_STATE.SPEED_UP) {
-                Facade.Instance.SendNotification(CommandList.PLAY_LOOP_SFX, Global.AU_GAME.run);
+                Facade.Instance.SendNotification(Notifications.PLAY_MUSIC, Global.AU_GAME.run);
             } else {
-                Facade.Instance.SendNotification(CommandList.STOP_LOOP_SFX, Global.AU_GAME.run);
+                Facade.Instance.SendNotification(Notifications.STOP_SOUND, Global.AU_GAME.run);
             }
         }
     }
@@ -983,7 +983,7 @@ public class Game : MonoBehaviour {
     public void StartCountDown() {
         state = ST_COUNTDOWN;
         SetCarUnHiding();
-        Facade.Instance.SendNotification(CommandList.START);
+        Facade.Instance.SendNotification(Notifications.SHOW_COUNTDOWN);
     }
 
     public void RestartGame() {
@@ -1018,7 +1018,7 @@ public class Game : MonoBehaviour {
     public void StartGame() {
         state = ST_RUN;
         ui.StartGame();
-        Facade.Instance.SendNotification(CommandList.PLAY_GAME_MUSIC);
+        Facade.Instance.SendNotification(Notifications.PLAY_BGMUSIC);
     }
 
     public void WatchAdResume() {
@@ -1062,11 +1062,11 @@ public class Game : MonoBehaviour {
                     Global.m_gamePause = false;
                     curSpeedState = SPEED_STATE.NORMAL;
                     _curState = -1;
-                    Facade.Instance.SendNotification(CommandList.GAME_OVER);
+                    Facade.Instance.SendNotification(Notifications.GAME_OVER);
                     break;
 
                 case ST_AFTER_COLLIDE:
-                    Facade.Instance.SendNotification(CommandList.PLAY_SFX, Global.AU_GAME.collision);
+                    Facade.Instance.SendNotification(Notifications.PLAY_SOUND, Global.AU_GAME.collision);
                     speed_after_collide = 20f;
                     scene.RemoveItemCollider();
 

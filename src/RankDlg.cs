@@ -51,13 +51,13 @@ public class RankDlg : BaseUI
 	private void OnClick()
 	{
 		IFacade facade = Facade.Instance;
-		facade.SendNotification(Notices.PLAY_SOUND, Global.AU_MAIN.click);
+		facade.SendNotification(Notifications.PLAY_SOUND, Global.AU_MAIN.click);
 		
 		GameObject target = UICamera.lastHit.collider.gameObject;
 		switch(target.name)
 		{
 		case "backBtn":
-			facade.SendNotification(Notices.SHOW_MAIN_MENU);
+			facade.SendNotification(Notifications.SHOW_MAIN);
 			Hide();
 			break;
 		}
@@ -66,7 +66,7 @@ public class RankDlg : BaseUI
 	protected override void _OnBackCommand()
 	{
 		base._OnBackCommand();
-		Facade.Instance.SendNotification(Notices.SHOW_MAIN_MENU);
+		Facade.Instance.SendNotification(Notifications.SHOW_MAIN);
 	}
 }
 

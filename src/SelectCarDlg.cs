@@ -47,19 +47,19 @@ public class SelectCarDlg : BaseUI
 	private void OnClick()
 	{
 		IFacade facade = Facade.Instance;
-		facade.SendNotification(Notices.PLAY_SOUND, Global.AU_MAIN.click);
+		facade.SendNotification(Notifications.PLAY_SOUND, Global.AU_MAIN.click);
 		
 		GameObject target = UICamera.lastHit.collider.gameObject;
 		switch(target.name)
 		{
 		case "backBtn":
-			facade.SendNotification(Notices.SHOW_MAIN_MENU);
+			facade.SendNotification(Notifications.SHOW_MAIN);
 			Hide();
 			break;
 		case "buyBtn":
 			if(LocalDB.gold < Global.CAR_PRICE[curCarIdx])
 			{
-                facade.SendNotification(Notices.NO_GOLD, base.gameObject);
+                facade.SendNotification(Notifications.SHOW_NOT_ENOUGH_GOLD, base.gameObject);
 			}
 			else 
 			{
@@ -76,7 +76,7 @@ public class SelectCarDlg : BaseUI
 			{
 				if(LocalDB.gold < Global.CAR_PRICE[curCarIdx])
 				{
-					facade.SendNotification(Notices.NO_GOLD, base.gameObject);
+					facade.SendNotification(Notifications.SHOW_NOT_ENOUGH_GOLD, base.gameObject);
 					break;
 				}
 				LocalDB.gold -= Global.CAR_PRICE[curCarIdx];
@@ -87,7 +87,7 @@ public class SelectCarDlg : BaseUI
 			LocalDB.selectCar = curCarIdx;
 			LocalDB.save();
 			RiseSdk.Instance.ShowBanner("MB");
-			facade.SendNotification(Notices.START_LOADING_GAME, "Game");
+			facade.SendNotification(Notifications.LOAD_GAME, "Game");
 			break;
 		case "LeftBtn":
 			updateCurCar(curCarIdx-1);
@@ -117,7 +117,7 @@ public class SelectCarDlg : BaseUI
 	protected override void _OnBackCommand()
 	{
 		base._OnBackCommand();
-		Facade.Instance.SendNotification(Notices.SHOW_MAIN_MENU);
+		Facade.Instance.SendNotification(Notifications.SHOW_MAIN);
 	}
 	
 	public override void Hide ()

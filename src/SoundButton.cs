@@ -41,7 +41,7 @@ public class SoundButton : MonoBehaviour
             LocalDB.soundOff = value;
             btns[0].SetActiveRecursively(!value);
             btns[1].SetActiveRecursively(value);
-            Facade.Instance.SendNotification(Notices.SOUND_CHANGED, value);
+            Facade.Instance.SendNotification(Notifications.SOUND_OFF, value);
         }
     }
 }

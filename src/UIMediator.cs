@@ -46,23 +46,23 @@ public class UIMediator : IceEngine.Patterns.Mediator
 	public override IList<int> ListNotificationInterests ()
 	{
 		List<int>list = new List<int>();
-		list.Add(Notices.PLAY_SOUND);
-		list.Add(Notices.PLAY_SOUND_LOOP);
-		list.Add(Notices.SHOW_MAIN_MENU);
-		list.Add(Notices.HIDE_MAIN_MENU);
-		list.Add(Notices.SHOW_HELP);
-		list.Add(Notices.HIDE_HELP);
-		list.Add(Notices.SHOW_SELECT_CAR);
-		list.Add(Notices.HIDE_SELECT_CAR);
-		list.Add(Notices.NO_GOLD);
+		list.Add(Notifications.PLAY_SOUND);
+		list.Add(Notifications.PLAY_MUSIC);
+		list.Add(Notifications.SHOW_MAIN);
+		list.Add(Notifications.HIDE_MAIN);
+		list.Add(Notifications.SHOW_HELP);
+		list.Add(Notifications.HIDE_HELP);
+		list.Add(Notifications.SHOW_SELECT_CAR);
+		list.Add(Notifications.HIDE_SELECT_CAR);
+		list.Add(Notifications.SHOW_NOT_ENOUGH_GOLD);
 		list.Add(16);
-		list.Add(Notices.SOUND_CHANGED);
+		list.Add(Notifications.SOUND_OFF);
 		
-		list.Add(Notices.START_LOADING_GAME);
-		list.Add(Notices.EXIT_GAME);
+		list.Add(Notifications.LOAD_GAME);
+		list.Add(Notifications.SHOW_EXIT);
 
-		list.Add(Notices.SHOW_RANK);
-		list.Add(Notices.RATE);
+		list.Add(Notifications.SHOW_RANK);
+		list.Add(Notifications.SHOW_RATE);
 		return list;
 	}
 
@@ -72,64 +72,64 @@ public class UIMediator : IceEngine.Patterns.Mediator
 		int name = notification.Name;
 		switch(name)
 		{
-	    case Notices.PLAY_SOUND:
+	    case Notifications.PLAY_SOUND:
 			if (audio != null)
 				audio.Play((int)body, false);
 			break;
 		
-		case Notices.PLAY_SOUND_LOOP:
+		case Notifications.PLAY_MUSIC:
 			if (audio != null)
 				audio.Play((int)body, true);
 			break;
 		
-		case Notices.SHOW_MAIN_MENU:
+		case Notifications.SHOW_MAIN:
 			main.Show();
 			break;
 		
-		case Notices.HIDE_MAIN_MENU:
+		case Notifications.HIDE_MAIN:
 			main.Hide();
 			break;
 		
-		case Notices.SHOW_HELP:
+		case Notifications.SHOW_HELP:
 			help.Show();
 			break;
 		
-		case Notices.HIDE_HELP:
+		case Notifications.HIDE_HELP:
 			help.Hide();
 			break;
 
-		case Notices.SHOW_SELECT_CAR:
+		case Notifications.SHOW_SELECT_CAR:
 			selectCar.Show();
 			break;
 		
-		case Notices.HIDE_SELECT_CAR:
+		case Notifications.HIDE_SELECT_CAR:
 			selectCar.Hide();
 			break;
 		
-		case Notices.SOUND_CHANGED:
+		case Notifications.SOUND_OFF:
 			if (audio != null)
 				audio.SoundOff = (bool)body;
 			break;
 		
-		case Notices.START_LOADING_GAME:
+		case Notifications.LOAD_GAME:
 			selectCar.Hide();
 			Facade.Instance.RemoveMediator(MediatorName);
 			loading.Load(body.ToString());
 			break;
 		
-		case Notices.SHOW_RANK:
+		case Notifications.SHOW_RANK:
 			rank.Show();
 			break;
 		
-		case Notices.NO_GOLD:
+		case Notifications.SHOW_NOT_ENOUGH_GOLD:
 			notEnoughGoldDlg.ShowOn(body as GameObject);
 			break;
 		
-		case Notices.EXIT_GAME:
+		case Notifications.SHOW_EXIT:
 			RiseSdk.Instance.OnExit();
 			break;
 
-        case Notices.RATE:
+        case Notifications.SHOW_RATE:
             rateDlg.ShowOn(body as GameObject);
             break;
 		}
