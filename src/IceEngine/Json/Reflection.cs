@@ -1,0 +1,7 @@
+namespace IceEngine.Json
+{
+	public class Reflection
+	{
+		public delegate object GenericGetter(object target);
+	}
+}

@@ -1,0 +1,44 @@
+using System;
+using IceEngine.Interfaces;
+
+namespace IceEngine.Patterns
+{
+	public class Facade : IFacade
+	{
+		private static Facade instance;
+		public static Facade Instance
+		{
+			get { return instance ?? (instance = new Facade()); }
+		}
+
+		private readonly IModel model = new Model();
+		private readonly IView view = new View();
+		private readonly IController controller;
+
+		protected Facade()
+		{
+			controller = new Controller(view);
+		}
+
+		public void RegisterProxy(IProxy proxy) { model.RegisterProxy(proxy); }
+		public IProxy RetrieveProxy(int proxyName) { return model.RetrieveProxy(proxyName); }
+		public IProxy RemoveProxy(int proxyName) { return model.RemoveProxy(proxyName); }
+		public bool HasProxy(int proxyName) { return model.HasProxy(proxyName); }
+
+		public void RegisterCommand(int notificationName, Type commandType) { controller.RegisterCommand(notificationName, commandType); }
+		public void RemoveCommand(int notificationName) { controller.RemoveCommand(notificationName); }
+		public bool HasCommand(int notificationName) { return controller.HasCommand(notificationName); }
+
+		public void RegisterMediator(IMediator mediator) { view.RegisterMediator(mediator); }
+		public IMediator RetrieveMediator(int mediatorName) { return view.RetrieveMediator(mediatorName); }
+		public IMediator RemoveMediator(int mediatorName) { return view.RemoveMediator(mediatorName); }
+		public bool HasMediator(int mediatorName) { return view.HasMediator(mediatorName); }
+
+		public void NotifyObservers(INotification note) { view.NotifyObservers(note); }
+
+		public void SendNotification(int notificationName) { NotifyObservers(new Notification(notificationName)); }
+		public void SendNotification(int notificationName, object body) { NotifyObservers(new Notification(notificationName, body)); }
+		public void SendNotification(int notificationName, Action action) { NotifyObservers(new Notification(notificationName) { Action = action }); }
+		public void SendNotification(int notificationName, object body, string type) { NotifyObservers(new Notification(notificationName, body, type)); }
+	}
+}
