@@ -126,6 +126,7 @@ public class UIMediator : IceEngine.Patterns.Mediator
 			break;
 		
 		case Notifications.SHOW_EXIT:
+			quitDlg.ShowOn(main.gameObject);
 			RiseSdk.Instance.OnExit();
 			break;
 
