@@ -33,7 +33,8 @@ public class UISprite : UIWidget
 
 public class UISlider : MonoBehaviour
 {
-	public float value;
+	float _value;
+	public float value { get { return _value; } set { _value = Mathf.Clamp01(value); } }
 	public float alpha = 1f;
 }
 
