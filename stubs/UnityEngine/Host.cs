@@ -275,7 +275,7 @@ namespace UnityEngine
 		public static bool runInBackground { get; set; }
 		public static string productName { get { return "RoadRacer"; } }
 		public static string persistentDataPath { get; set; } =
-			Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "RoadRacer");
+			Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "RoadRacer");
 		public static string loadedLevelName { get; internal set; } = "";
 
 		public static void LoadLevel(string name) { Host.LoadLater(name, null); }
