@@ -63,6 +63,7 @@ public class GameMediator : IceEngine.Patterns.Mediator
 			overDlg.Show();
 			break;
 		case Notifications.RESTART_GAME:
+			overDlg.lastRunScore = 0;	// 新的一局：上局已结算的分数清零
 			Game.Instance.RestartGame();
 			break;
 		case Notifications.WATCHAD_RESUME_GAME:

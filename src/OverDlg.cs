@@ -9,7 +9,7 @@ public class OverDlg : BasePopupUI {
 	private Transform overMenuPanel;
 	private HighScore high;
 	private SubmitScore submit;
-	private int lastRunScore = 0;
+	public int lastRunScore = 0;
 
 	public override void Show() {
 		RiseSdk.Instance.ShowAd("passlevel");
