@@ -270,6 +270,7 @@ public static class Scenes
 		Sprite(h, "IconSuper", 60);
 		Anim(Add<UISlider>(h, "Nos").gameObject, "nosFull");
 		hud.hitRoadSideEffect = Obj(h, "HitRoadSide");
+		hud.hitRoadSideEffect.AddComponent<AutoHide>().delayHideTime = 0.5f;
 		Sprite(hud.hitRoadSideEffect.transform, "Left", 100);
 		Sprite(hud.hitRoadSideEffect.transform, "Right", 100);
 		hud.scoreTxt = Label(h, "Score", "0");
