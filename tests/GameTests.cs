@@ -9,14 +9,7 @@ using Random = UnityEngine.Random;
 // 第 13-22 项：游戏场景，经示例程序的场景与命令
 public class GameTests
 {
-	static string Run(params string[] cmds)
-	{
-		TextWriter old = Console.Out;
-		StringWriter w = new StringWriter();
-		Console.SetOut(w);
-		try { string r = TestHost.Run(cmds); return w + r; }
-		finally { Console.SetOut(old); }
-	}
+	static string Run(params string[] cmds) { return TestHost.Run(cmds); }
 
 	static Game G { get { return Game.Instance; } }
 	static GameUI UI { get { return GameUI.Instance; } }

@@ -9,14 +9,7 @@ using Xunit;
 public class MenuTests
 {
 	// 执行命令，返回打印的行（RiseSdk、Application）和命令的输出
-	static string Run(params string[] cmds)
-	{
-		TextWriter old = Console.Out;
-		StringWriter w = new StringWriter();
-		Console.SetOut(w);
-		try { string r = TestHost.Run(cmds); return w + r; }
-		finally { Console.SetOut(old); }
-	}
+	static string Run(params string[] cmds) { return TestHost.Run(cmds); }
 
 	static string Show() { return Run("show"); }
 

@@ -35,15 +35,22 @@ public static class TestHost
 		Host.Frame();
 	}
 
-	// 逐行执行命令，返回各行输出（空输出略去）
+	// 逐行执行命令，返回其间打印的行（RiseSdk、Application）和各命令的输出（空输出略去）
 	public static string Run(params string[] lines)
 	{
+		TextWriter old = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(printed);
 		string all = "";
-		foreach (string line in lines)
+		try
 		{
-			string r = Commands.Run(line);
-			if (r.Length > 0) all += r + "\n";
+			foreach (string line in lines)
+			{
+				string r = Commands.Run(line);
+				if (r.Length > 0) all += r + "\n";
+			}
 		}
-		return all;
+		finally { Console.SetOut(old); }
+		return printed + all;
 	}
 }
