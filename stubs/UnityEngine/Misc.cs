@@ -138,7 +138,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public bool loop, mute;
-		public float volume = 1f, time;
+		public float time;
 		[NonSerialized] bool playing;
 
 		public bool isPlaying { get { return playing && isActiveAndEnabled; } }
