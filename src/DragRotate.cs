@@ -144,6 +144,8 @@ public class DragRotate : MonoBehaviour {
 		rigid.angularVelocity = Vector3.zero;
 		// 记录时间
 		lastDragTime = Time.time;
+		// 清掉上次拖拽的角速度
+		while (lastAngularSpeeds.Count > 0) lastAngularSpeeds.Pop();
 	}
 
 	public void Drag(BaseEventData eventData) {
@@ -180,7 +182,7 @@ public class DragRotate : MonoBehaviour {
 		float aSum = 0f;
 		int count = 0;
 		for (int i = 0; i < lastAngularSpeeds.Count; i++) {
-			if (float.IsInfinity(lastAngularSpeeds[i])) {
+			if (float.IsInfinity(lastAngularSpeeds[i]) || float.IsNaN(lastAngularSpeeds[i])) {
 				continue;
 			}
 			aSum += lastAngularSpeeds[i];

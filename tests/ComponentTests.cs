@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 // 第 23、24 项：小组件在场景里用到它们的地方
@@ -28,6 +29,14 @@ public class ComponentTests
 
 		TestHost.Run("drag DragRegion 2");               // 太慢：取最小角速度
 		Assert.Equal(-0.5f, body.angularVelocity.y, 2);
+
+		// 同一帧里按下、拖了 0 像素、松手：0/0 的样本不算，仍取最小角速度
+		EventTrigger et = car.GetComponent<DragRotate>().dragRegion;
+		et.OnBeginDrag(new PointerEventData(null));
+		et.OnDrag(new PointerEventData(null));
+		et.OnEndDrag(new PointerEventData(null));
+		TestHost.Run("wait 0.03");
+		Assert.Equal(0.5f, body.angularVelocity.y, 2);
 
 		car.GetComponent<DragRotate>().RotateToEulerAngle(90f);
 		TestHost.Run("wait 1");
