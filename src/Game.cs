@@ -173,8 +173,8 @@ public class Game : MonoBehaviour {
 
                 if (Time.frameCount % 5 == 0) {
                     scene.GenerateAllItems();
-                    UpdateScore();
                 }
+                UpdateScore();
 
                 #region 更新速度
                 UpdateTime();
@@ -889,6 +889,7 @@ public class Game : MonoBehaviour {
         toolEffect = carEffects.Find("Item").GetComponent<ParticleSystem>();
         toolEffect.gameObject.SetActive(false);
 
+        foreach (Material m in mycarAllMaterials) Destroy(m);
         mycarAllMaterials.Clear();
         mycarOriginShaders.Clear();
         checkCarMaterial(mycarTrans.Find("Meshes"));
@@ -1066,6 +1067,7 @@ public class Game : MonoBehaviour {
                     break;
 
                 case ST_AFTER_COLLIDE:
+                    if (_curState == ST_AFTER_COLLIDE) break;
                     Facade.Instance.SendNotification(Notifications.PLAY_SOUND, Global.AU_GAME.collision);
                     speed_after_collide = 20f;
                     scene.RemoveItemCollider();

@@ -142,7 +142,7 @@ public class GameTests
 		Race();
 		int score = UI.score;
 		string s = Run("wait 1", "show");
-		Assert.InRange(UI.score - score, 6, 10);   // 40 m/s，每米 1 分
+		Assert.InRange(UI.score - score, 39, 41);   // 40 m/s，每米 1 分
 		Assert.Contains("GameUI/Time = \"00:0", s);
 		Assert.Contains("GameUI/Speed = \"40\"", s);
 		score = UI.score;
@@ -202,7 +202,8 @@ public class GameTests
 	public void CrashLosesALifeClearsTheRoadAndGoesOnUntilNoLifeIsLeft()
 	{
 		Race(1);
-		NpcAt(3f);
+		G.mycarTrans.position = new Vector3(8.5f, CarPos.y, CarPos.z);   // 同一帧里冲出路边又撞车：只丢一条命
+		NpcAt(0f);
 		Run("wait 0.1");
 		Assert.Equal(1, UI.life);
 		Assert.Equal(Game.ST_RESET, G.state);
