@@ -30,8 +30,8 @@ public class PauseDlg : BasePopupUI {
 			}
 		}
 		int i=0;
-		Go.killAllTweensWithTarget(transform);
 		foreach (Transform trans in btns) {
+			Go.killAllTweensWithTarget(trans);
 			Vector3 pos = originPositions[i];
 			pos.x -= 1000 + 500 * i;
 			trans.position = pos;
