@@ -41,14 +41,16 @@ public static class Commands
 		case "key":
 			KeyCode key;
 			if (!Enum.TryParse(arg, true, out key)) { err = "no key " + arg; break; }
+			int keyFrames = FramesOf(a.Length > 2 ? a[2] : null);
 			Input.PressKey(key);
 			Input.SetKey(key, true);
-			Host.Frames(FramesOf(a.Length > 2 ? a[2] : null));
+			Host.Frames(keyFrames);
 			Input.SetKey(key, false);
 			return "";
 		case "tilt":
+			int tiltFrames = FramesOf(a.Length > 2 ? a[2] : null);
 			Input.acceleration = new Vector3(Num(arg), 0f, 0f);
-			Host.Frames(FramesOf(a.Length > 2 ? a[2] : null));
+			Host.Frames(tiltFrames);
 			Input.acceleration = Vector3.zero;
 			return "";
 		case "drag":
@@ -81,9 +83,12 @@ public static class Commands
 		return err;
 	}
 
+	// 不是数时抛 FormatException，由 Program 报出来
 	static float Num(string s)
 	{
-		return float.Parse(s, CultureInfo.InvariantCulture);
+		float v;
+		if (!float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out v)) throw new FormatException("not a number: " + (s ?? "(none)"));
+		return v;
 	}
 
 	// 秒数换成帧数（每秒 30 帧），至少一帧

@@ -18,7 +18,9 @@ public static class Program
 			line = line.Trim();
 			if (line.Length == 0) continue;
 			if (line == "quit") break;
-			string r = Commands.Run(line);
+			string r;
+			try { r = Commands.Run(line); }
+			catch (FormatException e) { r = e.Message; }
 			if (r.Length > 0) Console.WriteLine(r);
 		}
 	}
