@@ -22,7 +22,7 @@ public class ConfirmDlg : BasePopupUI {
     }
 
 	public virtual void OnBtnClick() {
-		Facade.Instance.SendNotification(1,Global.AU_MAIN.click);
+		Facade.Instance.SendNotification(Notifications.PLAY_SOUND, Global.AU_MAIN.click);
 		switch (UICamera.lastHit.collider.gameObject.name) {
 			case "confirmBtn":
 			OnConfirm();

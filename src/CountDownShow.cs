@@ -31,7 +31,7 @@ public class CountDownShow : BasePopupUI {
 		}
 		if(Game.Instance.isWatchAdResume == false)
 		{
-			IceEngine.Patterns.Facade.Instance.SendNotification(16);
+			IceEngine.Patterns.Facade.Instance.SendNotification(Notifications.START_GAME);
 		}else if(Game.Instance.isWatchAdResume == true)
 		{
 			Game.Instance.WatchAdEnd();
@@ -49,7 +49,7 @@ public class CountDownShow : BasePopupUI {
 			ShowNum();
 		}else if(Global.m_gamePause)
 		{
-			IceEngine.Patterns.Facade.Instance.SendNotification(2,Global.AU_GAME.start);
+			IceEngine.Patterns.Facade.Instance.SendNotification(Notifications.STOP_SOUND, Global.AU_GAME.start);
 		}
 	}
 
@@ -62,7 +62,7 @@ public class CountDownShow : BasePopupUI {
 
     void ShowNum() {
         GameObject num = nums[idxNum];
-        IceEngine.Patterns.Facade.Instance.SendNotification(1,Global.AU_GAME.start);
+        IceEngine.Patterns.Facade.Instance.SendNotification(Notifications.PLAY_SOUND, Global.AU_GAME.start);
 		startCountDown = false;
         num.SetActive(true);
         Transform trans = num.transform;

@@ -18,7 +18,7 @@ public class MainMenu : BaseUI {
 
     void Awake() {
         Application.targetFrameRate = 30;
-        Screen.sleepTimeout = -1;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         Application.runInBackground = false;
         RiseSdk.Instance.Init();
     }

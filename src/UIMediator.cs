@@ -55,7 +55,7 @@ public class UIMediator : IceEngine.Patterns.Mediator
 		list.Add(Notifications.SHOW_SELECT_CAR);
 		list.Add(Notifications.HIDE_SELECT_CAR);
 		list.Add(Notifications.SHOW_NOT_ENOUGH_GOLD);
-		list.Add(16);
+		list.Add(Notifications.START_GAME);
 		list.Add(Notifications.SOUND_OFF);
 		
 		list.Add(Notifications.LOAD_GAME);
