@@ -1,6 +1,6 @@
 using System;
 using System.Reflection.Emit;
-using LitJsonX;
+using LitJson;
 
 namespace IceEngine.Json
 {
