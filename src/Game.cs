@@ -296,8 +296,7 @@ public class Game : MonoBehaviour {
     void UpdateMyCarByGravitySense() {
         if (Global.m_gamePause) return;
 
-        float x = 0f;
-        x = Input.acceleration.x * Time.deltaTime * 60;
+        float x = Input.acceleration.x * Time.deltaTime * 60;
 		if(Input.GetKey(KeyCode.A)){
 			x = -0.2f;
 		}
@@ -635,11 +634,8 @@ public class Game : MonoBehaviour {
     /// </summary>
     public void SetCarHiding() {
 
-        string curShaderName = null;
-
         for (int i = mycarAllMaterials.Count - 1; i >= 0; --i) {
             if (mycarAllMaterials[i] != null) {
-                curShaderName = mycarAllMaterials[i].shader.name;
                 mycarAllMaterials[i].shader = alphaColor_shader;
                 mycarAllMaterials[i].SetColor("_TintColor", new Color(1f, 1f, 1f, 0.2f));
             }
@@ -745,8 +741,7 @@ public class Game : MonoBehaviour {
     }
 
     Vector3 GetScreenPoint(Vector3 worldPoint) {
-        Vector3 screenPoint = UnityEngine.Camera.main.WorldToScreenPoint(worldPoint);
-        return screenPoint;
+        return UnityEngine.Camera.main.WorldToScreenPoint(worldPoint);
     }
 
     #region help functions
@@ -792,7 +787,6 @@ public class Game : MonoBehaviour {
         LocalDB.gold += 5;
 
         item.transform.parent = UnityEngine.Camera.main.transform;
-        Vector3 pos = item.transform.localPosition;
 
         item.Dispose();
         _instance.scene.list_items.Remove(item);
@@ -864,7 +858,7 @@ public class Game : MonoBehaviour {
             Destroy(mycar);
         selectCar = LocalDB.selectCar;
         maxSpeed = Global.MAX_CAR_SPEED[selectCar];
-        mycar = (GameObject)Instantiate(myCarPrefabs[selectCar]);
+        mycar = Instantiate(myCarPrefabs[selectCar]);
         mycar.name = "mycar";
         mycarTrans = mycar.transform;
         mycarCollider = mycarTrans.Find("Meshes").GetComponent<Collider>();
@@ -904,8 +898,7 @@ public class Game : MonoBehaviour {
         Renderer render = obj.GetComponent<Renderer>();
 
         if (render != null) {
-            Material meshMat = null;
-            meshMat = render.material;
+            Material meshMat = render.material;
             mycarAllMaterials.Add(meshMat);
             mycarOriginShaders.Add(meshMat.shader);
         }

@@ -316,7 +316,6 @@ public class GameUI : MonoBehaviour
             }
             _lifeNum = value > 4 ? 4 : (value < 0 ? 0 : value);
             
-            Vector3 sc = _life.localScale;
             _life.GetComponent<UISprite>().width = _lifeNum * (int)_lifeDeltaW;
         }
     }

@@ -16,7 +16,7 @@ public class SelectCarDlg : BaseUI
 			{
 				_instance = FindObjectOfType(typeof(SelectCarDlg)) as SelectCarDlg;
 			}
-			return _instance as SelectCarDlg;
+			return _instance;
 		}
 	}
 	
@@ -37,7 +37,6 @@ public class SelectCarDlg : BaseUI
 	private UILabel gold;
 	private int curCarIdx;
 	
-	private static Dictionary<string, int> hc;
 	public void RefreshGold()
 	{
         gold.text = LocalDB.gold.ToString();
@@ -64,7 +63,7 @@ public class SelectCarDlg : BaseUI
 			else 
 			{
                 LocalDB.gold -= Global.CAR_PRICE[curCarIdx];
-				LocalDB.unlockCar |= (byte)(1 << (int)curCarIdx);
+				LocalDB.unlockCar |= (byte)(1 << curCarIdx);
 				gold.text = LocalDB.gold.ToString();
 				updateCurCar(curCarIdx);
 				LocalDB.selectCar = curCarIdx;
@@ -80,7 +79,7 @@ public class SelectCarDlg : BaseUI
 					break;
 				}
 				LocalDB.gold -= Global.CAR_PRICE[curCarIdx];
-				LocalDB.unlockCar |= (byte)(1 << (int)curCarIdx);
+				LocalDB.unlockCar |= (byte)(1 << curCarIdx);
 				gold.text = LocalDB.gold.ToString();
 				updateCurCar(curCarIdx);
 			}
@@ -156,12 +155,12 @@ public class SelectCarDlg : BaseUI
 	private void updateCurCar(int idx)
 	{
 		if(curCarIdx >= 0)
-			carRoot.GetChild((int)curCarIdx).gameObject.SetActive(false);
+			carRoot.GetChild(curCarIdx).gameObject.SetActive(false);
 		
-		if(idx < 0) idx = (int)(carRoot.childCount-1);
+		if(idx < 0) idx = carRoot.childCount-1;
 		else if(idx >= carRoot.childCount) idx = 0;
-		carRoot.GetChild((int)idx).gameObject.SetActive(true);
-		curCarIdx = (int)idx;
+		carRoot.GetChild(idx).gameObject.SetActive(true);
+		curCarIdx = idx;
 		carName.text = Global.CAR_NAME[idx];
 		
 		rankSImg.SetActive(idx == 3);

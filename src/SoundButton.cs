@@ -6,8 +6,6 @@ using IceEngine.Patterns;
 public class SoundButton : MonoBehaviour 
 {
 	public List<GameObject> btns = new List<GameObject>(3);
-	
-	private static Dictionary<string, int> he;
 
 	void Awake()
 	{

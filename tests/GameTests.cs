@@ -30,7 +30,7 @@ public class GameTests
 	// 在车前 dz 处放一个道具
 	static Item Put(int type, float dz, float dx = 0f)
 	{
-		GameObject go = (GameObject)UnityEngine.Object.Instantiate(GameScene.Instance.itemPrefabs[type]);
+		GameObject go = UnityEngine.Object.Instantiate(GameScene.Instance.itemPrefabs[type]);
 		go.transform.position = new Vector3(CarPos.x + dx, 0.5f, CarPos.z + dz);
 		Item item = new Item(type, go.transform);
 		GameScene.Instance.list_items.Add(item);

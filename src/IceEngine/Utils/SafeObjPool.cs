@@ -26,7 +26,7 @@ namespace IceEngine.Utils
 					prefabOf.Remove(obj);   // 随场景销毁了
 				}
 			}
-			T copy = (T)Object.Instantiate(prefab);
+			T copy = Object.Instantiate(prefab);
 			prefabOf[copy] = prefab;
 			return copy;
 		}
