@@ -138,7 +138,7 @@ public class DragRotate : MonoBehaviour {
 	#region EventTrigger 事件
 
 	public void DragBegin(BaseEventData eventData) {
-		// 开始拖拽后幕布就颜值转盘旋转
+		// 开始拖拽后停止转盘的自动旋转
 		manualRot = true;
 		// 初始角速度为0
 		rigid.angularVelocity = Vector3.zero;

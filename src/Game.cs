@@ -569,7 +569,7 @@ public class Game : MonoBehaviour {
 
                     case ITEM.TYPE_MAGNET:
                         last_magnetic_time = Time.time;
-                        ui.ShowManget();
+                        ui.ShowMagnet();
 
                         Go.killAllTweensWithTarget(toolEffect);
                         toolEffect.time = 0f;

@@ -340,7 +340,7 @@ public class GameUI : MonoBehaviour
         Facade.Instance.SendNotification(Notifications.PAUSE_GAME);
     }
     
-    public void ShowManget()
+    public void ShowMagnet()
     {
         Go.killAllTweensWithTarget(magnet.gameObject);
         Animation anim = magnet.GetComponent<Animation>();
